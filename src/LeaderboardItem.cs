@@ -1,0 +1,36 @@
+using System.Collections;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LeaderboardItem : MonoBehaviour
+{
+	public RawImage userRawImage;
+	public Text scoreText;
+	public Text nameText;
+    string fbid = string.Empty;
+
+    public void init(FriendData _friendData)
+    {
+        scoreText.text =_friendData.score+string.Empty;
+        nameText.text = _friendData.username;
+        fbid = _friendData.fbid;
+
+        this.transform.localScale = Vector3.zero;
+        if (fbid != string.Empty)
+        {
+            StartCoroutine(getProfilePic(fbid));
+        }
+    }
+
+    IEnumerator getProfilePic(string _fbid)
+    {
+        WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
+        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        yield return url;
+        url.LoadImageIntoTexture(textFb2);
+        userRawImage.texture = textFb2;
+        this.transform.DOScale(1,0.3f).SetEase(Ease.OutBack);
+    }
+
+}
