@@ -439,7 +439,7 @@ public class Board : MonoBehaviour
         int _i = 0;
         for (_i = 0; _i < sizeY; _i++)
         {
-            allCells[_i, _lineNo].prepareLineEffect(_i * 0.05f, _pointX);
+            allCells[_i, _lineNo].prepareLineEffect(_i * 0.05f, _pointX, true);
         }
     }
 
