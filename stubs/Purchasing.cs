@@ -75,7 +75,14 @@ namespace UnityEngine.Purchasing
 		bool useMockBillingSystem { get; set; }
 	}
 
-	public class IDs : Dictionary<string, string> {}
+	/// <summary>A product's id in each store, added as { id, store }.</summary>
+	public class IDs : IEnumerable<KeyValuePair<string, string>>
+	{
+		readonly Dictionary<string, string> byStore = new Dictionary<string, string>();
+		public void Add(string id, params string[] stores) { foreach (string store in stores) byStore[store] = id; }
+		public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return byStore.GetEnumerator(); }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+	}
 
 	public class StandardPurchasingModule : IPurchasingModule
 	{
@@ -94,7 +101,7 @@ namespace UnityEngine.Purchasing
 		{
 			var product = new Product();
 			product.definition.id = id;
-			product.definition.storeSpecificId = storeIDs.Keys.FirstOrDefault() ?? id;
+			product.definition.storeSpecificId = storeIDs.Select(p => p.Value).FirstOrDefault() ?? id;
 			product.metadata.localizedTitle = id;
 			product.metadata.localizedPrice = 0.99m;
 			product.metadata.localizedPriceString = "$0.99";

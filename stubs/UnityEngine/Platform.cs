@@ -114,11 +114,21 @@ namespace UnityEngine
 		public static float volume = 1f;
 	}
 
-	/// <summary>Holds the state parameters; the start plays the animation events that a state would fire.</summary>
+	/// <summary>Plays one clip: its events, set by the start as (time, message) pairs, are sent to the object as time passes; a state change replays it.</summary>
 	public class Animator : Behaviour
 	{
+		public List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
 		public readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-		public void SetInteger(string name, int value) { integers[name] = value; }
+		float clock;
+
+		public void SetInteger(string name, int value) { integers[name] = value; clock = 0; }
+		internal void tick(float deltaTime)
+		{
+			float from = clock;
+			clock += deltaTime;
+			foreach (var e in events.Where(e => e.Key > from && e.Key <= clock))
+				foreach (var m in gameObject.components.OfType<MonoBehaviour>().ToList()) Engine.send(m, e.Value);
+		}
 	}
 
 	public class Sprite : Object {}
@@ -187,7 +197,12 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string version = "1.0";
 		public static bool quit;
-		public static void OpenURL(string url) { Debug.Log("open url " + url); }
+		/// <summary>Opens the link in another app; the game resumes, with OnApplicationPause(false), after the frame.</summary>
+		public static void OpenURL(string url)
+		{
+			Console.WriteLine("open url " + url);
+			Engine.resumePending = true;
+		}
 		public static void Quit() { quit = true; }
 	}
 
