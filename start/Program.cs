@@ -1,7 +1,7 @@
 /*
  * Starts the game without Unity: builds the scene, runs frames and plays the commands read from
  * standard input, one a line:
- *   click NAME [N]   press the Nth (default first) active button NAME, named after its handler
+ *   click NAME [N]   press the Nth (default first, counting from the newest object on top) active button NAME, named after its handler
  *   draw c,r c,r ... draw through board cells (column, row; 0,0 is bottom left)
  *   drag c,r         drag the current block so that its first cell lands on board cell c,r
  *   key escape       press the back key
@@ -93,7 +93,7 @@ namespace Start
 
 		public static void click(string name, int index = 1)
 		{
-			Button button = Engine.objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => o.GetComponent<Button>()).Where(b => b != null).Skip(index - 1).FirstOrDefault();
+			Button button = Engine.objects.Where(o => o.name == name && o.activeInHierarchy).Reverse().Select(o => o.GetComponent<Button>()).Where(b => b != null).Skip(index - 1).FirstOrDefault();
 			if (button == null) Console.WriteLine("no button " + name);
 			else if (!button.interactable) Console.WriteLine("button " + name + " is not interactable");
 			else button.onClick.Invoke();
@@ -136,7 +136,12 @@ namespace Start
 			text.AppendLine("block " + Block.instance.getCurrentBlockId() + " rotation " + BlockTypes.getCurrentRotation() + " next " + NextBlock.instance.currentId);
 			if (menu.pocoScore != -1) text.AppendLine("poco " + menu.pocoName + " " + menu.pocoScore);
 			string[] dialogs = { "HomeMenu", "PauseMenu", "GameOverDialog", "ReviveDialog", "MessageDialog", "StoreDialog", "OfferDialog", "Tutorial2", "YetiAds", "BombExplosion", "fitil" };
-			text.AppendLine("open: " + string.Join(" ", dialogs.Where(d => GameObject.Find(d) != null)));
+			foreach (GameObject dialog in dialogs.Select(GameObject.Find).Where(d => d != null))
+			{
+				text.AppendLine("open: " + dialog.name);
+				foreach (Text label in dialog.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text))) text.AppendLine("  " + label.name + ": " + label.text);
+				text.AppendLine("  buttons: " + string.Join(" ", dialog.GetComponentsInChildren<Button>().Select(b => b.name)));
+			}
 			return text.ToString();
 		}
 	}

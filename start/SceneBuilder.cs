@@ -3,7 +3,7 @@
  * registered as the PrefabsCache resource) and the "Game" scene. Each object's public fields are
  * filled by name: a "...Prefab" field gets the prefab of that name, any other field the object of
  * that name in its own tree or the scene, or a new child of that name. Every public handler
- * (on...Click, ...Clicked) gets a child button of the same name. Art is blank placeholders.
+ * (on...Click, ...Clicked, onTutorialReset) gets a child button of the same name. Art is blank placeholders.
  */
 using System;
 using System.Collections.Generic;
@@ -84,6 +84,7 @@ namespace Start
 				named = new Dictionary<string, GameObject>();
 				wire(p);
 			}
+			prefabs["comboTextPrefab"].GetComponent<ComboText>().selfText.gameObject.AddComponent<Outline>();
 			GameObject cache = prefab("PrefabsCache", typeof(PrefabsCache));
 			wire(cache);
 			Resources.assets["PrefabsCache"] = cache;
@@ -129,7 +130,7 @@ namespace Start
 				foreach (FieldInfo field in next.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 					if (field.GetValue(next) == null) field.SetValue(next, valueFor(field.Name, field.FieldType, next.gameObject, root));
 				foreach (MethodInfo method in next.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-					if (method.GetParameters().Length == 0 && method.ReturnType == typeof(void) && Regex.IsMatch(method.Name, "^on.*Click(ed)?$|Clicked$"))
+					if (method.GetParameters().Length == 0 && method.ReturnType == typeof(void) && Regex.IsMatch(method.Name, "^on.*(Click(ed)?|Reset)$|Clicked$"))
 					{
 						GameObject button = find(method.Name, root) ?? node(method.Name, next.transform);
 						(button.GetComponent<Button>() ?? button.AddComponent<Button>()).onClick.AddListener((Action)Delegate.CreateDelegate(typeof(Action), next, method));

@@ -197,10 +197,12 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string version = "1.0";
 		public static bool quit;
+		public static string openedURL;
 		/// <summary>Opens the link in another app; the game resumes, with OnApplicationPause(false), after the frame.</summary>
 		public static void OpenURL(string url)
 		{
 			Console.WriteLine("open url " + url);
+			openedURL = url;
 			Engine.resumePending = true;
 		}
 		public static void Quit() { quit = true; }
