@@ -21,7 +21,7 @@ public class GameServer
 	readonly HashSet<string> validatedOffers = new HashSet<string>();
 	public readonly string root;
 
-	/// <summary>Serves http://localhost:port/game/ until stopped.</summary>
+	/// <summary>Serves http://localhost:port/game/ while the program runs.</summary>
 	public GameServer(int port)
 	{
 		root = "http://localhost:" + port + "/game/";
@@ -29,8 +29,6 @@ public class GameServer
 		listener.Start();
 		new Thread(serve) { IsBackground = true }.Start();
 	}
-
-	public void stop() { listener.Close(); }
 
 	void serve()
 	{
