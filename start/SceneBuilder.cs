@@ -52,6 +52,7 @@ namespace Start
 			if (IAPUtils.instance == null) node("IAPUtils", null, typeof(IAPUtils));
 			node("Sounds", canvas.transform, typeof(Sounds));
 			wire(canvas);
+			named["infoYetiRect"].SetActive(false);
 			Engine.loading = false;
 		}
 
@@ -79,6 +80,7 @@ namespace Start
 			foreach (FieldInfo field in typeof(PrefabsCache).GetFields().Where(f => f.Name.EndsWith("Prefab")))
 				if (!prefabs.ContainsKey(field.Name)) prefab(field.Name, typeof(Component).IsAssignableFrom(field.FieldType) ? new[] { field.FieldType } : new Type[0]);
 			set(prefabs["itemTakenPrefab"], "rect", prefabs["itemTakenPrefab"].transform);
+			node("contentsRoot", node("viewport", node("scroll", prefabs["offerDialogPrefab"].transform, typeof(ScrollRect)).transform).transform);
 			foreach (GameObject p in prefabs.Values.ToList())
 			{
 				named = new Dictionary<string, GameObject>();
