@@ -27,6 +27,7 @@ public static class Game
 		PlayerPrefs.file = prefs ?? Path.Combine(Path.GetTempPath(), "poco-test-" + Guid.NewGuid() + ".txt");
 		DBManager.siteRoot = server.root;
 		if (!network) Application.internetReachability = NetworkReachability.NotReachable;
+		if (prefs == null) SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString();
 		if (tutorialDone && prefs == null)
 		{
 			SecuredPlayerPrefs.SetInt("playerPrefsVersion", Common.playerPrefsVersion);

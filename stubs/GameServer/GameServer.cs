@@ -19,6 +19,7 @@ public class GameServer
 	readonly HttpListener listener = new HttpListener();
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 	readonly HashSet<string> validatedOffers = new HashSet<string>();
+	readonly Dictionary<string, string> deviceUsers = new Dictionary<string, string>();
 	public readonly string root;
 
 	/// <summary>Serves http://localhost:port/game/ while the program runs.</summary>
@@ -52,6 +53,7 @@ public class GameServer
 	string answer(string endpoint, string offer, JSONObject request)
 	{
 		string fbid = request.HasField("fbid") ? request["fbid"].str : string.Empty;
+		if (fbid != string.Empty) deviceUsers[request["deviceId"].str] = fbid;
 		switch (endpoint)
 		{
 			case "login.php":
@@ -66,7 +68,7 @@ public class GameServer
 				return "{\"score\":\"" + (players.TryGetValue(fbid, out Player me) ? me.score : 0) + "\"}";
 			case "leaderboard.php":
 				var scores = new JSONObject(JSONObject.Type.ARRAY);
-				var ids = request["friends"].list.Select(f => f.str).Append(fbid);
+				var ids = request["friends"].list.Select(f => f.str).Append(deviceUsers.GetValueOrDefault(request["deviceId"].str, fbid));
 				foreach (Player p in ids.Where(players.ContainsKey).Select(id => players[id]).Distinct().OrderByDescending(p => p.score))
 				{
 					var row = new JSONObject(JSONObject.Type.OBJECT);
