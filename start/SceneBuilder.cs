@@ -20,6 +20,8 @@ namespace Start
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static Dictionary<string, GameObject> named;
 		static GameObject prefabRoot;
+		/// <summary>Fields that the code sets while it plays and that start empty.</summary>
+		static readonly string[] setInPlay = { "selectedPoco", "validateOfferItem" };
 
 		/// <summary>Builds the "Game" scene, the only scene of the game, and again on every scene load.</summary>
 		public static void buildGame()
@@ -130,7 +132,7 @@ namespace Start
 			{
 				done.Add(next);
 				foreach (FieldInfo field in next.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-					if (field.GetValue(next) == null) field.SetValue(next, valueFor(field.Name, field.FieldType, next.gameObject, root));
+					if (field.GetValue(next) == null && !setInPlay.Contains(field.Name)) field.SetValue(next, valueFor(field.Name, field.FieldType, next.gameObject, root));
 				foreach (MethodInfo method in next.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 					if (method.GetParameters().Length == 0 && method.ReturnType == typeof(void) && Regex.IsMatch(method.Name, "^on.*(Click(ed)?|Reset)$|Clicked$"))
 					{
