@@ -10,7 +10,7 @@ public class SavedGame
 
     static int savedGameVersion = 2;
     public static string savedGametag = "savedGame";
-    public static string savedGameKey = "savedGame";
+    public static string savedGameKey = savedGametag + savedGameVersion;
 
     public static bool check()
     {

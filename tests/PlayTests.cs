@@ -227,4 +227,20 @@ public class PlayTests
 		Assert.Equal(cells.Length, board.allCells.Cast<Cell>().Count(c => c.getVisual() == CommonCellStateIds.full));
 		Assert.All(cells, c => Assert.Equal(CommonCellStateIds.full, c.getVisual()));
 	}
+
+	[Fact]
+	public void aGameAfterTheSkippedFirstTutorialComesBackAfterARestart()
+	{
+		Game.start(tutorialDone: false);
+		Program.click("onStartClicked");
+		Program.wait(1);
+		Program.click("onSkipClicked");
+		Program.wait(1);
+		for (int i = 0; i < 3; i++) Game.draw(Game.fit());
+		string game = Program.show();
+		Game.start(PlayerPrefs.file);
+		Program.click("onStartClicked");
+		Program.wait(1);
+		Assert.Equal(game, Program.show());
+	}
 }
