@@ -54,6 +54,7 @@ public class StoreDialog : MonoBehaviour
 	public void onPack2Click() { buy(1); }
 	public void onPack3Click() { buy(2); }
 	public void onRemoveAdsClick() { buy(3); }
+	public void onCloseClick() { hideClass(); }
 
 	void buy(int _index)
 	{

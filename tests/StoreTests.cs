@@ -35,6 +35,10 @@ public class StoreTests
 		Program.wait(1);
 		Assert.Equal(Lang.getText("PURCHASE_FAIL"), message);
 		Assert.Equal(stars, GameMenu.instance.owenedStars);
+		Program.click("okClicked");
+		Program.click("onCloseClick");
+		Program.wait(1);
+		Assert.False(Game.isOpen("StoreDialog"));
 	}
 
 	[Fact]
