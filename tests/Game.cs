@@ -94,5 +94,13 @@ public static class Game
 
 	public static void fill(Cell cell) { cell.setVisual(CommonCellStateIds.full, true, false); }
 
+	/// <summary>Sets the Facebook user that the server calls send, without the sign-in.</summary>
+	public static void signIn(string fbid, string firstName, string lastName)
+	{
+		FBUtils.instance.fbid = fbid;
+		FBUtils.instance.firstnameFB = firstName;
+		FBUtils.instance.lastnameFB = lastName;
+	}
+
 	public static bool isOpen(string name) { return GameObject.Find(name) != null; }
 }

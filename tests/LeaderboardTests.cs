@@ -14,9 +14,7 @@ public class LeaderboardTests
 	{
 		string me = Guid.NewGuid().ToString(), friend = Guid.NewGuid().ToString();
 		Game.start();
-		FBUtils.instance.fbid = friend;
-		FBUtils.instance.firstnameFB = "Ada";
-		FBUtils.instance.lastnameFB = "Friend";
+		Game.signIn(friend, "Ada", "Friend");
 		DBManager.sendScore(friendScore, r => {});
 		FBUtils.instance.fbid = string.Empty;
 		FB.userFile = Path.Combine(Path.GetTempPath(), me + ".json");

@@ -16,18 +16,11 @@ public class ServerTests
 		return result;
 	}
 
-	static void signIn(string fbid, string firstName)
-	{
-		FBUtils.instance.fbid = fbid;
-		FBUtils.instance.firstnameFB = firstName;
-		FBUtils.instance.lastnameFB = "Tester";
-	}
-
 	[Fact]
 	public void theBestScoreSentIsLoadedBack()
 	{
 		Game.start();
-		signIn(Guid.NewGuid().ToString(), "Ada");
+		Game.signIn(Guid.NewGuid().ToString(), "Ada", "Tester");
 		Assert.True(ask(a => DBManager.sendScore(120, a)).state);
 		ask(a => DBManager.sendScore(90, a));
 		Assert.Equal("120", ask(DBManager.loadMyScore).json["score"].str);
@@ -38,9 +31,9 @@ public class ServerTests
 	{
 		Game.start();
 		string friend = Guid.NewGuid().ToString(), me = Guid.NewGuid().ToString();
-		signIn(friend, "Ada");
+		Game.signIn(friend, "Ada", "Tester");
 		ask(a => DBManager.sendScore(300, a));
-		signIn(me, "Bob");
+		Game.signIn(me, "Bob", "Tester");
 		ask(a => DBManager.sendScore(50, a));
 		FBUtils.instance.fbid = string.Empty;
 		JSONObject scores = ask(a => DBManager.requestLeaderboard(a, new List<string> { friend, "nobody" })).json["scores"];
