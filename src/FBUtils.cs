@@ -109,6 +109,7 @@ public class FBUtils : MonoBehaviour
 		fbid = string.Empty;
 		friendIds.Clear();
 		friendsScores.Clear();
+		if (HomeMenu.instance != null) HomeMenu.instance.onLoadLeaderboardComplete();
 	}
 
 	public Request loadScoreBoard()

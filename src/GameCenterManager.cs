@@ -1,8 +1,9 @@
 /*
  * Signs the player in to Google Play Games through Unity's Social API, reports scores to one
  * leaderboard and opens its UI. The static isLoggedIn flag and a stored "GamecenterActivate" value
- * in SecuredPlayerPrefs gate sign-in. ShowLeaderboard deletes that key to force a new sign-in and
- * opens the UI through the ShowLeaderboardResult callback.
+ * in SecuredPlayerPrefs (1 after a sign-in, 0 after a refusal) gate sign-in. After a refusal
+ * ShowLeaderboard deletes that key to force a new sign-in and opens the UI through the
+ * ShowLeaderboardResult callback.
  */
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -22,7 +23,7 @@ public class GameCenterManager {
 
     public static void AuthenticateToGameCenter(AuthenticateResultAction _authenticateResultAction = null)
     {
-        // Success stores 0 and failure stores 1, so after one success later calls return here
+        // Success stores 1 and failure stores 0, so after a refusal later calls return here
         // until ShowLeaderboard deletes the key.
         if (SecuredPlayerPrefs.HasKey("GamecenterActivate") && SecuredPlayerPrefs.GetInt("GamecenterActivate") == 0)
             return;
@@ -44,7 +45,7 @@ public class GameCenterManager {
             {
                 isLoggedIn = true;
                 Debug.Log("Authentication successful");
-                SecuredPlayerPrefs.SetInt("GamecenterActivate", 0);
+                SecuredPlayerPrefs.SetInt("GamecenterActivate", 1);
                 if (_authenticateResultAction != null)
                     _authenticateResultAction(true);
                 // The loaded scores are only logged; nothing is stored or returned.
@@ -64,8 +65,8 @@ public class GameCenterManager {
             else {
                 isLoggedIn = false;
                 Debug.Log("Authentication failed");
-                // Storing 1 lets the next call try to sign in again.
-                SecuredPlayerPrefs.SetInt("GamecenterActivate", 1);
+                // Storing 0 keeps later calls from asking again until ShowLeaderboard deletes the key.
+                SecuredPlayerPrefs.SetInt("GamecenterActivate", 0);
                 if (_authenticateResultAction != null)
                     _authenticateResultAction(false);
             }

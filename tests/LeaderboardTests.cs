@@ -63,9 +63,32 @@ public class LeaderboardTests
 		Assert.Equal("Ada Friend", GameMenu.instance.pocoName);
 		Assert.Contains("poco Ada Friend 2", Program.show());
 		Assert.True(Game.isOpen("Poco"));
+		Assert.DoesNotContain("{0}", GameObject.Find("Poco").GetComponent<Poco>().friendNameText.text);
 		Game.draw(Game.fit());
 		Assert.Equal(-1, GameMenu.instance.pocoScore);
 		Assert.False(Game.isOpen("Poco"));
+	}
+
+	[Fact]
+	public void afterALogoutAGamePastAFormerFriendsScoreGoesOnWithoutPoco()
+	{
+		startWithFriend(2);
+		Program.click("onFBLogoutClick");
+		Program.click("onStartClicked");
+		Program.wait(1);
+		foreach (Cell cell in Board.instance.allCells) cell.setItemType(0);
+		Game.draw(Game.fit());
+		Game.draw(Game.fit());
+		Assert.True(GameMenu.instance.score > 2);
+		Assert.Equal(-1, GameMenu.instance.pocoScore);
+		Assert.False(Game.isOpen("Poco"));
+	}
+
+	static bool reported(int score)
+	{
+		IScore[] scores = null;
+		Social.LoadScores("YOUR_LEADERBOARD_ID", s => scores = s);
+		return scores.Any(s => s.formattedValue == score.ToString() && s.userID == SystemInfo.deviceName);
 	}
 
 	[Fact]
@@ -74,14 +97,24 @@ public class LeaderboardTests
 		Game.newGame();
 		Assert.True(GameCenterManager.isLoggedIn);
 		Game.draw(Game.fit());
-		IScore[] scores = null;
-		Social.LoadScores("YOUR_LEADERBOARD_ID", s => scores = s);
-		Assert.Contains(scores, s => s.formattedValue == GameMenu.instance.score.ToString() && s.userID == SystemInfo.deviceName);
+		Assert.True(reported(GameMenu.instance.score));
 		var output = new StringWriter();
 		Console.SetOut(output);
 		try { GameCenterManager.ShowLeaderboard(); }
 		finally { Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
 		Assert.Contains("leaderboard YOUR_LEADERBOARD_ID: ", output.ToString());
-		Assert.Equal(0, SecuredPlayerPrefs.GetInt("GamecenterActivate"));
+		Assert.Equal(1, SecuredPlayerPrefs.GetInt("GamecenterActivate"));
+	}
+
+	[Fact]
+	public void playGamesSignsInByItselfOnTheNextLaunchAndReportsANewBest()
+	{
+		Game.start();
+		Game.start(PlayerPrefs.file);
+		Assert.True(GameCenterManager.isLoggedIn);
+		Program.click("onStartClicked");
+		Program.wait(1);
+		Game.draw(Game.fit());
+		Assert.True(reported(SecuredPlayerPrefs.GetInt("myScore")));
 	}
 }
