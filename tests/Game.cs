@@ -37,10 +37,16 @@ public static class Game
 		Program.start();
 	}
 
-	/// <summary>Launches and presses Start; the new board's random items and stars are taken off.</summary>
+	/// <summary>Launches on a new prefs file and presses Start.</summary>
 	public static void newGame(bool network = true)
 	{
 		start(null, network);
+		pressStart();
+	}
+
+	/// <summary>Presses Start on the home menu; the new board's random items and stars are taken off.</summary>
+	public static void pressStart()
+	{
 		Program.click("onStartClicked");
 		Program.wait(1);
 		foreach (Cell cell in Board.instance.allCells) cell.setItemType(0);

@@ -55,9 +55,7 @@ public class LeaderboardTests
 	public void pocoComesWhenTheScorePassesAFriendAndPopsWhenPlaced()
 	{
 		startWithFriend(2);
-		Program.click("onStartClicked");
-		Program.wait(1);
-		foreach (Cell cell in Board.instance.allCells) cell.setItemType(0);
+		Game.pressStart();
 		Game.draw(Game.fit());
 		Assert.Equal(2, GameMenu.instance.pocoScore);
 		Assert.Equal("Ada Friend", GameMenu.instance.pocoName);
@@ -74,9 +72,7 @@ public class LeaderboardTests
 	{
 		startWithFriend(2);
 		Program.click("onFBLogoutClick");
-		Program.click("onStartClicked");
-		Program.wait(1);
-		foreach (Cell cell in Board.instance.allCells) cell.setItemType(0);
+		Game.pressStart();
 		Game.draw(Game.fit());
 		Game.draw(Game.fit());
 		Assert.True(GameMenu.instance.score > 2);
