@@ -312,8 +312,8 @@ public class Board : MonoBehaviour
         isLineChecking = true;
         yield return new WaitForEndOfFrame();
 
-        int[] _fullHLines = new int[sizeX];
-        int[] _fullVLines = new int[sizeY];
+        int[] _fullHLines = new int[sizeY];
+        int[] _fullVLines = new int[sizeX];
 
         int _i = 0;
         int _e = 0;
@@ -409,7 +409,7 @@ public class Board : MonoBehaviour
     public bool checkLineHorizontal(int _lineNo)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeY; _i++)
+        for (_i = 0; _i < sizeX; _i++)
         {
             if (allCells[_i, _lineNo].getVisual() != CommonCellStateIds.full)
             {
@@ -423,7 +423,7 @@ public class Board : MonoBehaviour
     public bool checkLineVertical(int _lineNo)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeX; _i++)
+        for (_i = 0; _i < sizeY; _i++)
         {
             if (allCells[_lineNo, _i].getVisual() != CommonCellStateIds.full)
             {
@@ -437,7 +437,7 @@ public class Board : MonoBehaviour
     public void prepareHorizontalLine(int _lineNo, int _pointX)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeY; _i++)
+        for (_i = 0; _i < sizeX; _i++)
         {
             allCells[_i, _lineNo].prepareLineEffect(_i * 0.05f, _pointX, true);
         }
@@ -446,7 +446,7 @@ public class Board : MonoBehaviour
     public void prepareVerticalLine(int _lineNo, int _pointX)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeX; _i++)
+        for (_i = 0; _i < sizeY; _i++)
         {
             allCells[_lineNo, _i].prepareLineEffect(_i * 0.05f, _pointX, false);
         }
@@ -455,7 +455,7 @@ public class Board : MonoBehaviour
     public void addHorizontalLine(int _lineNo)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeY; _i++)
+        for (_i = 0; _i < sizeX; _i++)
         {
             allCells[_i, _lineNo].setVisualForAddLine(_i + 1);
             allCells[_i, _lineNo].setRandomColor();
@@ -466,7 +466,7 @@ public class Board : MonoBehaviour
     public void addVerticalLine(int _lineNo)
     {
         int _i = 0;
-        for (_i = 0; _i < sizeX; _i++)
+        for (_i = 0; _i < sizeY; _i++)
         {
             if (!allCells[_lineNo, _i].isPreparedForAppear)
             {

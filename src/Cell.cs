@@ -190,6 +190,10 @@ public class Cell : BaseObject
 		if (_isPreparedForAppear) isPreparedForAppear = _isPreparedForAppear;
         
 		if (_co != null) StopCoroutine(_co);
+		glowImage.DOKill();
+		glowImage.rectTransform.DOKill();
+		glowImage.rectTransform.SetParent(this.rect);
+		glowImage.rectTransform.anchoredPosition = Vector2.zero;
 		_co = StartCoroutine(prepareLineEffectEnum(_delay, _pointX));
 	}
     IEnumerator prepareLineEffectEnum(float _delay, int _pointX)

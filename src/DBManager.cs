@@ -38,6 +38,7 @@ public class DBManager : MonoBehaviour {
     private static DBManager getInstance() {
         if (mInstance == null) {
             GameObject DBManagerObject = new GameObject("DBManager");
+            DontDestroyOnLoad(DBManagerObject);
             mInstance = DBManagerObject.AddComponent<DBManager>();
         }
         return mInstance;

@@ -155,6 +155,8 @@ public class GameMenu : MonoBehaviour
 
         skipCount = 3;
         flipCount = 3;
+        skipText.text = string.Empty + skipCount;
+        flipText.text = string.Empty + flipCount;
         starsGameText.text = owenedStars.ToString();
         starsMenuText.text = owenedStars.ToString();
 

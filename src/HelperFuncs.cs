@@ -150,7 +150,7 @@ public class HelperFuncs {
 		string _posX, string _posY, float _perX, float _perY)
 	{
 		float w = Screen.width* _perX;
-		float h = Screen.width* _perY;
+		float h = Screen.height* _perY;
 		float percent;
 		float	perW;
 		float	perH;

@@ -131,6 +131,7 @@ public class HomeMenu : MonoBehaviour
 		if (!SecuredPlayerPrefs.HasKey ("notifState"))
 			SecuredPlayerPrefs.SetInt ("notifState", 1);
 		Common.notifState = SecuredPlayerPrefs.GetInt ("notifState") == 1 ? true : false;
+		notifImage.sprite = notifSprites [ Common.notifState == false ? 0 : 1];
 		LocalNotification.setup();
 
 		GameMenu.instance.init ();
@@ -346,7 +347,7 @@ public class HomeMenu : MonoBehaviour
 	{
 		GameMenu.instance.clickSound.Play ();
 		Lang.nextLanguage();
-		langText.text = Lang.suffix;
+		langText.text = Lang.suffix.ToUpper();
 		Lang.executeHierarchy (transform);
 	}
 

@@ -21,6 +21,10 @@ public class LeaderboardItem : MonoBehaviour
         {
             StartCoroutine(getProfilePic(fbid));
         }
+        else
+        {
+            this.transform.DOScale(1,0.3f).SetEase(Ease.OutBack);
+        }
     }
 
     IEnumerator getProfilePic(string _fbid)
@@ -29,7 +33,8 @@ public class LeaderboardItem : MonoBehaviour
         Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
         yield return url;
         url.LoadImageIntoTexture(textFb2);
-        userRawImage.texture = textFb2;
+        if (string.IsNullOrEmpty(url.error)) userRawImage.texture = textFb2;
+        url.Dispose();
         this.transform.DOScale(1,0.3f).SetEase(Ease.OutBack);
     }
 

@@ -65,7 +65,8 @@ public class MessageDialog : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            cancelClicked();
+            if (cancelGameboject.activeSelf) cancelClicked();
+            else okClicked();
         }
     }
 

@@ -90,6 +90,7 @@ public class OfferDialog : MonoBehaviour
             }
             else
             {
+                ActivityIndicator.hide();
                 MessageDialog.show(Lang.getText("CHECK_INTERNET"), false).onOkSelected(() =>
                 {
                     hideClass();

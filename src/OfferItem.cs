@@ -47,6 +47,7 @@ public class OfferItem : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("eror: " + www.error);
+            www.Dispose();
         }
         else
         {

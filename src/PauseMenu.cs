@@ -92,6 +92,7 @@ public class PauseMenu : MonoBehaviour
         {
             return;
         }
+        isHiding = true;
         AnalyticsUtil.sendData("gameCancel");
         bgrImage.DOColor(new Color(0, 0, 0, 1f), tweenDuration);
         insideRect.DOAnchorPosY(-2000, tweenDuration).SetEase(Ease.InBack).OnComplete(() =>
@@ -104,11 +105,12 @@ public class PauseMenu : MonoBehaviour
     public void onRestartClick()
     {
         GameMenu.instance.clickSound.Play();
-        SavedGame.reset();
         if (isHiding)
         {
             return;
         }
+        isHiding = true;
+        SavedGame.reset();
         AnalyticsUtil.sendData("gameCancel");
         HomeMenu.autoStart = true;
         bgrImage.DOColor(new Color(0, 0, 0, 1f), tweenDuration);

@@ -40,7 +40,13 @@ public class Poco : MonoBehaviour {
 		Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
 		yield return url;
+		if (!string.IsNullOrEmpty(url.error))
+		{
+			url.Dispose();
+			yield break;
+		}
 		url.LoadImageIntoTexture(textFb2);
+		url.Dispose();
 
 		UserRawImage.texture = textFb2;
 		UserRawImage.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBack);

@@ -95,7 +95,7 @@ public class Tutorial : MonoBehaviour
       SecuredPlayerPrefs.SetInt("tutorialBombShown", 0);
     }
     isBombShown = SecuredPlayerPrefs.GetInt("tutorialBombShown") == 1 ? true : false;
-    if (isBombShown || PauseMenu.isActive)
+    if (isBombShown || PauseMenu.isActive || m_instance != null)
     {
       return;
     }
@@ -109,7 +109,7 @@ public class Tutorial : MonoBehaviour
       SecuredPlayerPrefs.SetInt("tutorialLineShown", 0);
     }
     isLineShown = SecuredPlayerPrefs.GetInt("tutorialLineShown") == 1 ? true : false;
-    if (isLineShown || PauseMenu.isActive)
+    if (isLineShown || PauseMenu.isActive || m_instance != null)
     {
       return;
     }

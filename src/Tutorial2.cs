@@ -286,6 +286,7 @@ public class Tutorial2 : MonoBehaviour
     // The object is destroyed only after the fade, and m_instance is cleared so a later
     // getInstance builds a new overlay.
     bgrImage.DOColor(new Color(0, 0, 0, 0), tweenDuration).OnComplete(() => {
+      if (parmakTween != null) parmakTween.Kill();
       m_instance = null;
       Destroy(this.gameObject);
     });

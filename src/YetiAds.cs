@@ -199,8 +199,9 @@ public class YetiAds : MonoBehaviour
 
       if (resultAction != null)
       {
-        resultAction();
+        AdManager.IntersitialResult _action = resultAction;
         resultAction = null;
+        _action();
       }
       seekAndDestroy();
     });

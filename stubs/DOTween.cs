@@ -103,6 +103,13 @@ namespace DG.Tweening
 			return create(null, duration, () => { float from = getter(); return t => setter(from + (endValue - from) * t); });
 		}
 
+		public static int Kill(object targetOrId, bool complete = false)
+		{
+			var found = tweens.Where(t => t.target == targetOrId && !t.killed).ToList();
+			foreach (var tween in found) tween.Kill(complete);
+			return found.Count;
+		}
+
 		public static int KillAll(bool complete = false)
 		{
 			var all = tweens.ToList();
@@ -135,6 +142,7 @@ namespace DG.Tweening
 		static Vector2 lerp(Vector2 a, Vector2 b, float t) { return new Vector2(lerp(a.x, b.x, t), lerp(a.y, b.y, t)); }
 		static Color lerp(Color a, Color b, float t) { return new Color(lerp(a.r, b.r, t), lerp(a.g, b.g, t), lerp(a.b, b.b, t), lerp(a.a, b.a, t)); }
 
+		public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
 		public static Tweener DOScale(this Transform target, float endValue, float duration)
 		{
 			return DOTween.create(target, duration, () => { float from = target.localScale.x; return t => { float s = lerp(from, endValue, t); target.localScale = new Vector3(s, s, s); }; });

@@ -38,6 +38,16 @@ public class LeaderboardTests
 	}
 
 	[Fact]
+	public void aFriendWithoutAProfileIdIsListedToo()
+	{
+		Game.start();
+		FBUtils.instance.friendsScores.Add(new FriendData(1, "Ada Friend", 250, string.Empty));
+		HomeMenu.instance.onLoadLeaderboardComplete();
+		Program.wait(1);
+		Assert.Equal(1f, Assert.Single(HomeMenu.instance.leaderboardPanel.GetComponentsInChildren<LeaderboardItem>()).transform.localScale.x);
+	}
+
+	[Fact]
 	public void signInBringsBackTheBestScoreKeptOnTheServer()
 	{
 		string[] ids = startWithFriend(5);

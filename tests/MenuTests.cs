@@ -55,6 +55,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void restartTappedWhileThePauseMenuHidesLeavesTheGameAndItsSave()
+	{
+		Game.newGame();
+		Cell[] cells = Game.draw(Game.fit());
+		Program.click("onPauseClicked");
+		Program.click("onResumeClick");
+		Program.click("onRestartClick");
+		Program.wait(2);
+		Assert.True(SavedGame.check());
+		Assert.Equal(cells.Length, GameMenu.instance.score);
+	}
+
+	[Fact]
 	public void theHomeSettingsSetSoundColourLanguageAndNotifications()
 	{
 		Game.start();
@@ -66,7 +79,7 @@ public class MenuTests
 		Assert.Equal(1, SecuredPlayerPrefs.GetInt("colorTheme"));
 		string text = Lang.getText("CHECK_INTERNET");
 		Program.click("onLangClick");
-		Assert.Equal(Lang.suffix, GameObject.Find("langText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(Lang.suffix.ToUpper(), GameObject.Find("langText").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.NotEqual(text, Lang.getText("CHECK_INTERNET"));
 		Assert.True(LocalNotification.isScheduled);
 		Program.click("onNoitificationClick");

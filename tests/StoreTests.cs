@@ -96,6 +96,20 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void withoutTheNetworkTheOffersAskForItAndEscapeClosesThem()
+	{
+		Game.start(network: false);
+		Program.click("onOfferClick");
+		Program.wait(1);
+		Assert.False(Game.isOpen("ActivityIndicator"));
+		Assert.Equal(Lang.getText("CHECK_INTERNET"), message);
+		Program.run("key escape");
+		Program.wait(1);
+		Assert.False(Game.isOpen("MessageDialog"));
+		Assert.False(Game.isOpen("OfferDialog"));
+	}
+
+	[Fact]
 	public void withTheNetworkTheGoogleInterstitialShowsAndTheNextGameLoadsAtOnce()
 	{
 		Game.newGame();
