@@ -22,17 +22,12 @@ public class Common
     public static int gameCount = 0;
     public static int colorTheme = 0;
     public static bool notifState;
-    private static AdManager.IntersitialResult se;
 
     public static void loadGameScene(bool _showIntersititial)
     {
         if (_showIntersititial)
         {
-            if (se == null)
-            {
-                se = onInterstitialComplete;
-            }
-            AdManager.showInterstitial(se);
+            AdManager.showInterstitial(onInterstitialComplete);
         }
         else
         {

@@ -16,10 +16,6 @@ public class GameCenterManager {
 
     public static bool isLoggedIn = false;
     private static string leaderBoardID = "YOUR_LEADERBOARD_ID";
-    /// <summary>
-    /// Cached so that the same delegate instance is reused on every forced sign-in.
-    /// </summary>
-    private static AuthenticateResultAction tu;
 
     public static void AuthenticateToGameCenter(AuthenticateResultAction _authenticateResultAction = null)
     {
@@ -107,9 +103,7 @@ public class GameCenterManager {
         {
             isLoggedIn = false;
             SecuredPlayerPrefs.DeleteKey("GamecenterActivate");
-            if (tu == null)
-                tu = ShowLeaderboardResult;
-            AuthenticateToGameCenter(tu);
+            AuthenticateToGameCenter(ShowLeaderboardResult);
         }
         else
             ShowLeaderboardResult(true);

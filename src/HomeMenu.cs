@@ -289,17 +289,17 @@ public class HomeMenu : MonoBehaviour
 			
 		if(FBUtils.instance.isFBLoggedIn)
 		{
-			FBUtils.instance.loadScoreBoard().onComplete(new FBUtils.LoginResultAction(toggleLeaderBoard));
+			FBUtils.instance.loadScoreBoard().onComplete(toggleLeaderBoard);
 		}
 		else
 		{
-			FBUtils.instance.login().onComplete(new FBUtils.LoginResultAction(onLoginComplete));
+			FBUtils.instance.login().onComplete(onLoginComplete);
 		}
 	}
 
 	private void onLoginComplete()
 	{
-		FBUtils.instance.loadScoreBoard().onComplete(new FBUtils.LoginResultAction(toggleLeaderBoard));
+		FBUtils.instance.loadScoreBoard().onComplete(toggleLeaderBoard);
 	}
 
 	public void onFBLogoutClick()
