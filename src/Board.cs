@@ -50,18 +50,18 @@ public class Board : MonoBehaviour
         {
             for (_e = 0; _e < sizeY; _e++)
             {
-                GameObject po = Instantiate(cellPrefab);
-                po.transform.SetParent(transform);
-                allCells[_i, _e] = po.GetComponent<Cell>();
-                po.GetComponent<Cell>().setCell(CommonCellTypes.nothing, _i, _e, _i * Common.cellRadius, (_e) * Common.cellRadius, Common.cellRadius);
+                GameObject _cellObject = Instantiate(cellPrefab);
+                _cellObject.transform.SetParent(transform);
+                allCells[_i, _e] = _cellObject.GetComponent<Cell>();
+                _cellObject.GetComponent<Cell>().setCell(CommonCellTypes.nothing, _i, _e, _i * Common.cellRadius, (_e) * Common.cellRadius, Common.cellRadius);
                 if (_addRandomItems)
                 {
-                    if (po.GetComponent<Cell>().addRandomItem(Common.itemRandomizePercentage, totalItem > 2) == CommonCellTypes.star)
+                    if (_cellObject.GetComponent<Cell>().addRandomItem(Common.itemRandomizePercentage, totalItem > 2) == CommonCellTypes.star)
                     {
                         totalItem++;
                     }
                 }
-                po.name = "cell_" + _i + "_" + _e;
+                _cellObject.name = "cell_" + _i + "_" + _e;
             }
         }
     }

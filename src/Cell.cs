@@ -184,17 +184,17 @@ public class Cell : BaseObject
 		orderCounter = 0;
 	}
 
-	Coroutine _co;
+	Coroutine _lineEffectCoroutine;
     public void prepareLineEffect(float _delay, int _pointX, bool _isPreparedForAppear)
     {
 		if (_isPreparedForAppear) isPreparedForAppear = _isPreparedForAppear;
         
-		if (_co != null) StopCoroutine(_co);
+		if (_lineEffectCoroutine != null) StopCoroutine(_lineEffectCoroutine);
 		glowImage.DOKill();
 		glowImage.rectTransform.DOKill();
 		glowImage.rectTransform.SetParent(this.rect);
 		glowImage.rectTransform.anchoredPosition = Vector2.zero;
-		_co = StartCoroutine(prepareLineEffectEnum(_delay, _pointX));
+		_lineEffectCoroutine = StartCoroutine(prepareLineEffectEnum(_delay, _pointX));
 	}
     IEnumerator prepareLineEffectEnum(float _delay, int _pointX)
     {

@@ -8,9 +8,9 @@ public class ComboText : MonoBehaviour
 
     public static void show(int _comboId)
     {
-        var _poc = Instantiate(PrefabsCache.instance.comboTextPrefab, GameObject.Find("Canvas").transform);
-        _poc.name = "ComboText";
-        _poc.selfText.text = _comboId + "X" + (_comboId != 1 ? "\nCOMBO" : string.Empty);
+        var _comboText = Instantiate(PrefabsCache.instance.comboTextPrefab, GameObject.Find("Canvas").transform);
+        _comboText.name = "ComboText";
+        _comboText.selfText.text = _comboId + "X" + (_comboId != 1 ? "\nCOMBO" : string.Empty);
     }
 
     // Start is called before the first frame update

@@ -62,9 +62,9 @@ public class IAPUtils : MonoBehaviour, IStoreListener
 			_ = string.Format("{0} - {1}", _p.metadata.localizedTitle, _p.metadata.localizedPriceString);
 		}
 	}
-	public string getProductLocalizedString(string _localizedTitle )
+	public string getProductLocalizedString(string _productId )
 	{
-		Debug.Log(_localizedTitle);
+		Debug.Log(_productId);
 		if (products == null)
 		{
 			return "SATIN AL";
@@ -72,7 +72,7 @@ public class IAPUtils : MonoBehaviour, IStoreListener
 		Product[] array = products;
 		foreach (Product p in array)
 		{
-			if (p.availableToPurchase && p.definition.id == _localizedTitle)
+			if (p.availableToPurchase && p.definition.id == _productId)
 			{
 				return p.metadata.localizedPrice+ " " +p.metadata.isoCurrencyCode;
 			}

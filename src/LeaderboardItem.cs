@@ -29,12 +29,12 @@ public class LeaderboardItem : MonoBehaviour
 
     IEnumerator getProfilePic(string _fbid)
     {
-        WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
-        yield return url;
-        url.LoadImageIntoTexture(textFb2);
-        if (string.IsNullOrEmpty(url.error)) userRawImage.texture = textFb2;
-        url.Dispose();
+        WWW www = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
+        Texture2D texture = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        yield return www;
+        www.LoadImageIntoTexture(texture);
+        if (string.IsNullOrEmpty(www.error)) userRawImage.texture = texture;
+        www.Dispose();
         this.transform.DOScale(1,0.3f).SetEase(Ease.OutBack);
     }
 

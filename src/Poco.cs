@@ -36,19 +36,19 @@ public class Poco : MonoBehaviour {
 
 	IEnumerator getProfilePic(string _fbid)
 	{
-		WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-		Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+		WWW www = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
+		Texture2D texture = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
-		yield return url;
-		if (!string.IsNullOrEmpty(url.error))
+		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
 		{
-			url.Dispose();
+			www.Dispose();
 			yield break;
 		}
-		url.LoadImageIntoTexture(textFb2);
-		url.Dispose();
+		www.LoadImageIntoTexture(texture);
+		www.Dispose();
 
-		UserRawImage.texture = textFb2;
+		UserRawImage.texture = texture;
 		UserRawImage.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBack);
 	}
 
