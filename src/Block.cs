@@ -54,7 +54,7 @@ public class Block : MonoBehaviour
 		{
 			for(j =0; j < sizeY; ++j)
 			{
-				GameObject newcell = (GameObject)Instantiate(cellPrefab);
+				GameObject newcell = Instantiate(cellPrefab);
 				newcell.tag = "block";
 
 				newcell.transform.SetParent(this.transform);
@@ -274,7 +274,7 @@ public class Block : MonoBehaviour
 		if(Input.GetMouseButtonDown(0))
 		{
 			RaycastHit2D raycastHit2D = Physics2D.Raycast(Input.mousePosition, Vector2.zero, 1000f, LayerMask.GetMask("blockLayer"));
-			if(raycastHit2D.collider != null &&  (raycastHit2D.collider).tag == "blockBase"){
+			if(raycastHit2D.collider != null &&  raycastHit2D.collider.tag == "blockBase"){
 					dragMode = true;
 					rect.DOAnchorPos(getMousePos(),0.1f,false);
 					
@@ -301,7 +301,7 @@ public class Block : MonoBehaviour
 					RaycastHit2D raycastHit2D = Physics2D.Raycast(Input.mousePosition, Vector2.zero, 1000f, LayerMask.GetMask("cellLayer"));
 					if(raycastHit2D.collider != null)
 					{
-						if((raycastHit2D.collider).tag == "cell")
+						if(raycastHit2D.collider.tag == "cell")
 						{
 							Cell cell = raycastHit2D.collider.GetComponent<Cell>();
 

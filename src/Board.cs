@@ -251,7 +251,6 @@ public class Board : MonoBehaviour
 
         for (_i = 0; _i < sizeX; _i++)
         {
-           _e = 0;
             for (_e = 0; _e < sizeY; _e++)
             {
                 if (allCells[_i, _e].getVisual() == CommonCellStateIds.forFlip)
@@ -267,7 +266,6 @@ public class Board : MonoBehaviour
         {
             for (_i = 0; _i < sizeX; _i++)
             {
-                _e = 0;
                 for (_e = 0; _e < sizeY; _e++)
                 {
                     if (allCells[_i, _e].getVisual() == CommonCellStateIds.forFlip)

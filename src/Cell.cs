@@ -59,7 +59,7 @@ public class Cell : BaseObject
 
     public void setVisualToBomb()
     {
-        GameObject _bombGO = (GameObject)Instantiate(bombPrefab);
+        GameObject _bombGO = Instantiate(bombPrefab);
         _bombGO.transform.SetParent(this.transform.parent);
         _bombGO.GetComponent<RectTransform>().anchoredPosition = this.rect.anchoredPosition;
         _bombGO.GetComponent<Bomb>().cell = this;
@@ -80,7 +80,7 @@ public class Cell : BaseObject
 
 		if (imageFull.getSpriteNo() == 1)
 		{
-			ItemTaken _itemTaken = (ItemTaken)Instantiate(itemTakenPrefab);
+			ItemTaken _itemTaken = Instantiate(itemTakenPrefab);
 			_itemTaken.letItGo(3, rect);
 
 			GameMenu.instance.owenedStars += 1;
@@ -93,20 +93,20 @@ public class Cell : BaseObject
 		// Item Taken
 		if (currentItem == 1)
 		{
-			ItemTaken _itemTaken = (ItemTaken)Instantiate(itemTakenPrefab);
+			ItemTaken _itemTaken = Instantiate(itemTakenPrefab);
 			_itemTaken.letItGo(2, rect);
 
             GameMenu.instance.addSkip(1);
 		}
 		else if (currentItem == 2)
 		{
-			ItemTaken _itemTaken = (ItemTaken)Instantiate(itemTakenPrefab);
+			ItemTaken _itemTaken = Instantiate(itemTakenPrefab);
 			_itemTaken.letItGo(1, rect);
 
             GameMenu.instance.addFlip(1);
 		} else if (currentItem == 3)
         {
-            GameObject _bombGO = (GameObject)Instantiate(bombPrefab);
+            GameObject _bombGO = Instantiate(bombPrefab);
             _bombGO.transform.SetParent(this.transform.parent);
             _bombGO.GetComponent<RectTransform>().anchoredPosition = this.rect.anchoredPosition;
             _bombGO.GetComponent<Bomb>().cell = this;
@@ -168,7 +168,7 @@ public class Cell : BaseObject
 	{
 		yield return new WaitForSeconds(orderCounter * 0.1f);
 
-        GameObject _patlat = (GameObject)Instantiate(patlatPrefab);
+        GameObject _patlat = Instantiate(patlatPrefab);
         _patlat.transform.SetParent(this.rect);
         _patlat.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 0.0f);
         _patlat.GetComponent<RectTransform>().sizeDelta = new Vector2(150.0f, 150.0f);
@@ -226,7 +226,7 @@ public class Cell : BaseObject
 	{
 		yield return new WaitForSeconds(1.6f);
 
-        GameObject _appearGO = (GameObject)Instantiate(cellAppearPrefab);
+        GameObject _appearGO = Instantiate(cellAppearPrefab);
         _appearGO.transform.SetParent(this.transform);
         _appearGO.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
         _appearGO.GetComponent<RectTransform>().sizeDelta = this.rect.sizeDelta;
@@ -252,7 +252,7 @@ public class Cell : BaseObject
 	{
 		yield return new WaitForSeconds(1.6f);
 
-        GameObject _appearGO = (GameObject)Instantiate(cellAppear2Prefab);
+        GameObject _appearGO = Instantiate(cellAppear2Prefab);
         _appearGO.transform.SetParent(this.transform);
         _appearGO.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
         _appearGO.GetComponent<RectTransform>().sizeDelta = this.rect.sizeDelta;
@@ -272,7 +272,6 @@ public class Cell : BaseObject
 		}
         else if (this.currentItem == 3)
         {
-            this.currentItem = 3;
             imageFull.setSprite(4);
         }
 

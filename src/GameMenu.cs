@@ -236,15 +236,14 @@ public class GameMenu : MonoBehaviour
 
             for (int a = 0; a < 10; a++)
             {
-                RectTransform star = (RectTransform)Instantiate(starEffectPrefab, ownedStarsRect);
+                RectTransform star = Instantiate(starEffectPrefab, ownedStarsRect);
                 star.SetParent(Block.instance.pocoBase);
-                RectTransform _star = star;
                 star.DOScale(3f, 0.8f).SetDelay(0.2f+0.1f*a);
                 star.DOAnchorPos(new Vector2(UnityEngine.Random.Range(-50f, 50f), UnityEngine.Random.Range(-30f, 30f)), 0.3f).SetDelay(0.1f * a).OnComplete(delegate () {
                     owenedStars -= 1;
-                    _star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
+                    star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
                     {
-                        Destroy(_star.gameObject);
+                        Destroy(star.gameObject);
                     });
                 });
             }
@@ -294,18 +293,17 @@ public class GameMenu : MonoBehaviour
                 canUseButtons = false;
                 for (int a = 0; a < 3; a++)
                 {
-                    RectTransform star = (RectTransform)Instantiate(starEffectPrefab, ownedStarsRect);
+                    RectTransform star = Instantiate(starEffectPrefab, ownedStarsRect);
                     star.SetParent(Block.instance.pocoBase);
-                    RectTransform _star = star;
                     star.DOScale(3f, 0.8f).SetDelay(0.2f + 0.1f * a);
                     if (a == 2)
                     {
                         star.DOAnchorPos(new Vector2(UnityEngine.Random.Range(-30f, 30f), UnityEngine.Random.Range(-30f, 30f)), 0.3f).SetDelay(0.1f * a).OnComplete(delegate () {
                             owenedStars -= 1;
-                            _star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
+                            star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
                             {
                                 canUseButtons = true;
-                                Destroy(_star.gameObject);
+                                Destroy(star.gameObject);
                             });
                         });
                     }
@@ -313,9 +311,9 @@ public class GameMenu : MonoBehaviour
                     {
                         star.DOAnchorPos(new Vector2(UnityEngine.Random.Range(-30f, 30f), UnityEngine.Random.Range(-30f, 30f)), 0.3f).SetDelay(0.1f * a).OnComplete(delegate () {
                             owenedStars -= 1;
-                            _star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
+                            star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
                             {
-                                Destroy(_star.gameObject);
+                                Destroy(star.gameObject);
                             });
                         });
                     }
@@ -362,16 +360,15 @@ public class GameMenu : MonoBehaviour
             if (Block.instance.rotateCurrent()) // Success
             {
                 canUseButtons = false;
-                RectTransform star = (RectTransform)Instantiate(starEffectPrefab, ownedStarsRect);
+                RectTransform star = Instantiate(starEffectPrefab, ownedStarsRect);
                 star.SetParent(Block.instance.pocoBase);
-                RectTransform _star = star;
                 star.DOScale(3f, 0.8f).SetDelay(0.2f);
                 star.DOAnchorPos(new Vector2(UnityEngine.Random.Range(-30f, 30f), UnityEngine.Random.Range(-30f, 30f)), 0.3f).SetDelay(0.1f).OnComplete(delegate () {
                     owenedStars -= 1;
-                    _star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
+                    star.GetComponent<Image>().DOFade(0f, 0.6f).OnComplete(() =>
                     {
                         canUseButtons = true;
-                        Destroy(_star.gameObject);
+                        Destroy(star.gameObject);
                     });
                 });
                 clickSound.Play();

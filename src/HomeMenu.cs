@@ -130,7 +130,7 @@ public class HomeMenu : MonoBehaviour
 		//set notif
 		if (!SecuredPlayerPrefs.HasKey ("notifState"))
 			SecuredPlayerPrefs.SetInt ("notifState", 1);
-		Common.notifState = SecuredPlayerPrefs.GetInt ("notifState") == 1 ? true : false;
+		Common.notifState = SecuredPlayerPrefs.GetInt ("notifState") == 1;
 		notifImage.sprite = notifSprites [ Common.notifState == false ? 0 : 1];
 		LocalNotification.setup();
 
@@ -220,8 +220,7 @@ public class HomeMenu : MonoBehaviour
 		{
 			if(GameObject.Find("MessageDialog") == null)
 			{
-				MessageDialog _md = MessageDialog.show(Lang.getText("QUIT_THE_GAME"),true);
-				_md.onOkSelected(delegate() {
+				MessageDialog.show(Lang.getText("QUIT_THE_GAME"),true).onOkSelected(delegate() {
 					Application.Quit();
 
 				});

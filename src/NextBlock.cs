@@ -36,7 +36,7 @@ public class NextBlock : MonoBehaviour
         {
             for (i2 = 0; i2 < sizeY; i2++)
             {
-                GameObject _obj = Instantiate(cellPrefab) as GameObject;
+                GameObject _obj = Instantiate(cellPrefab);
                 _obj.tag = "block";
                 _obj.transform.SetParent(transform);
                 _obj.transform.localScale = new Vector3(1, 1, 1);
@@ -44,7 +44,7 @@ public class NextBlock : MonoBehaviour
                 _obj.name = "cell_i" + i + "_" + i2;
                 _obj.layer = LayerMask.NameToLayer("UI");
 
-                Rigidbody2D _rb = (Rigidbody2D)_obj.AddComponent(typeof(Rigidbody2D));
+                Rigidbody2D _rb = _obj.AddComponent<Rigidbody2D>();
                 _rb.isKinematic = true;
 
             }

@@ -21,9 +21,8 @@ public class OfferDialog : MonoBehaviour
     {
         if (m_instance == null)
         {
-            OfferDialog offerDialog = GameObject.Instantiate(PrefabsCache.instance.offerDialogPrefab, GameObject.Find("Canvas").transform);
-            offerDialog.name = "OfferDialog";
-            m_instance = offerDialog;
+            m_instance = GameObject.Instantiate(PrefabsCache.instance.offerDialogPrefab, GameObject.Find("Canvas").transform);
+            m_instance.name = "OfferDialog";
             Lang.executeHierarchy(m_instance.transform, true);
         }
 
@@ -85,7 +84,7 @@ public class OfferDialog : MonoBehaviour
 
                 insideBgr.DOScale(1, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
                 {
-                    contentsRoot.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition =(1);
+                    contentsRoot.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
                 });
             }
             else

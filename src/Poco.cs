@@ -65,10 +65,10 @@ public class Poco : MonoBehaviour {
 	{
 		GameMenu.instance.pocoScore = -1;
 
-		GameObject _patlat = (GameObject)Instantiate(patlatPrefab);
+		GameObject _patlat = Instantiate(patlatPrefab);
 		_patlat.transform.SetParent(this.transform);
 		_patlat.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 0.0f);
-		_patlat.GetComponent<RectTransform>().sizeDelta = new Vector2(250.0f, 250.0f); ;
+		_patlat.GetComponent<RectTransform>().sizeDelta = new Vector2(250.0f, 250.0f);
 		_patlat.transform.localScale = Vector3.one;
 
 		Destroy(this.gameObject, 1.0f);

@@ -94,7 +94,7 @@ public class Tutorial : MonoBehaviour
     {
       SecuredPlayerPrefs.SetInt("tutorialBombShown", 0);
     }
-    isBombShown = SecuredPlayerPrefs.GetInt("tutorialBombShown") == 1 ? true : false;
+    isBombShown = SecuredPlayerPrefs.GetInt("tutorialBombShown") == 1;
     if (isBombShown || PauseMenu.isActive || m_instance != null)
     {
       return;
@@ -108,7 +108,7 @@ public class Tutorial : MonoBehaviour
     {
       SecuredPlayerPrefs.SetInt("tutorialLineShown", 0);
     }
-    isLineShown = SecuredPlayerPrefs.GetInt("tutorialLineShown") == 1 ? true : false;
+    isLineShown = SecuredPlayerPrefs.GetInt("tutorialLineShown") == 1;
     if (isLineShown || PauseMenu.isActive || m_instance != null)
     {
       return;
