@@ -204,7 +204,7 @@ public class Block : MonoBehaviour
 		bool firstSet = false;
 		for(i = 0; i < sizeX; ++ i){
 			for(j= 0; j < sizeY; ++ j){
-				blockCells[i, j].setItemType(0);
+				blockCells[i, j].setItemType(CommonCellTypes.nothing);
 				blockCells[i, j].setCell(BlockTypes.getBlock(_blockType)[i, j], i, j, i * Common.cellBlockRadius, j * Common.cellBlockRadius, Common.cellBlockRadius, false);
 				blockCells[i, j].orderCounter = 0;
 				blockCells[i, j].setVisual(blockCells[i,j].getVisual(), true, false, 0);

@@ -40,7 +40,7 @@ public class Cell : BaseObject
 
 	public void setCell(int _visual, int _posX, int _posY, float _x, float _y, float _size, bool _randomColors = false)
 	{
-		currentItem = 0;
+		currentItem = CommonCellTypes.nothing;
 		setVisual(_visual, true);
 
 		rect.anchoredPosition = new Vector2(_x, _y);
@@ -67,15 +67,15 @@ public class Cell : BaseObject
 
 	public void setVisualToDisabled()
 	{
-		if (m_currentVisual == 1) setVisualToDisabledForced();
-		else setVisual(0, false);
+		if (m_currentVisual == CommonCellStateIds.forFlip) setVisualToDisabledForced();
+		else setVisual(CommonCellStateIds.empty, false);
 	}
 
 	public void setVisualToDisabledForced()
 	{
-		if (m_currentVisual == 2)
+		if (m_currentVisual == CommonCellStateIds.full)
 		{
-			currentItem = 0; return;
+			currentItem = CommonCellTypes.nothing; return;
 		}
 
 		if (imageFull.getSpriteNo() == 1)
@@ -112,8 +112,8 @@ public class Cell : BaseObject
             _bombGO.GetComponent<Bomb>().cell = this;
 		}
 
-		currentItem = 0;
-		setVisual(2, false);
+		currentItem = CommonCellTypes.nothing;
+		setVisual(CommonCellStateIds.full, false);
 	}
 
 	public void setVisual(int _visual, bool _force = false, bool _animated = true, int _orderCounter = 0)
@@ -123,19 +123,19 @@ public class Cell : BaseObject
 
 		int _olderVisual = m_currentVisual;
 		if (_force) m_currentVisual = _visual;
-		else if (m_currentVisual != 2) m_currentVisual = _visual;
+		else if (m_currentVisual != CommonCellStateIds.full) m_currentVisual = _visual;
 
-		if (m_currentVisual == 0)
+		if (m_currentVisual == CommonCellStateIds.empty)
 		{
 			// Passive State
 			imageFull.activate(true,_animated);
 			imageSelected.activate(false, _animated);
-		} else if (m_currentVisual == 1)
+		} else if (m_currentVisual == CommonCellStateIds.forFlip)
 		{
 			// Selected State
             imageFull.activate(true,_animated);
 			imageSelected.activate(true, _animated);
-		} else if (m_currentVisual == 2)
+		} else if (m_currentVisual == CommonCellStateIds.full)
 		{
 			// Disabled State
 			if (m_currentVisual != _olderVisual)
@@ -147,7 +147,7 @@ public class Cell : BaseObject
                 imageSelected.activate(false, _animated);
             }
 
-			currentItem = 0;
+			currentItem = CommonCellTypes.nothing;
 		}
 	}
 
@@ -155,7 +155,7 @@ public class Cell : BaseObject
     public delegate void OnEffectFinishedAction();
     public void setVisualForAddLine(int _effectOrderNo)
     {
-		m_currentVisual = 0;
+		m_currentVisual = CommonCellStateIds.empty;
 		imageFull.activate(true, true, _effectOrderNo, onEffectFinished);
 		imageSelected.activate(false);
     }
@@ -281,7 +281,7 @@ public class Cell : BaseObject
 	public void setItemType(int _type)
 	{
 		currentItem = _type;
-		if (currentItem == 0)
+		if (currentItem == CommonCellTypes.nothing)
 		{
 			imageFull.setSprite(0);
 		} else if (currentItem == 1)
@@ -305,7 +305,7 @@ public class Cell : BaseObject
 			if (other.gameObject.tag == "cell")
 			{
 				Cell _cell = other.GetComponent<Cell>();
-				_cell.setVisual(1);
+				_cell.setVisual(CommonCellStateIds.forFlip);
 			}
 		}
 	}
@@ -317,7 +317,7 @@ public class Cell : BaseObject
 			if (other.gameObject.tag == "cell")
 			{
 				Cell _cell = other.GetComponent<Cell>();
-				_cell.setVisual(1);
+				_cell.setVisual(CommonCellStateIds.forFlip);
 			}
 		}
 	}
@@ -327,7 +327,7 @@ public class Cell : BaseObject
 		if (other.gameObject.tag == "cell")
 		{
 			Cell _cell = other.GetComponent<Cell>();
-			_cell.setVisual(0);
+			_cell.setVisual(CommonCellStateIds.empty);
 		}
 	}
 }

@@ -15,7 +15,7 @@ public class GameCenterManager {
     public delegate void AuthenticateResultAction(bool _state);
 
     public static bool isLoggedIn = false;
-    private static string leaderBoardID = "YOUR_LEADERBOARD_ID";
+    private static string leaderBoardID = GPGSIds.leaderboard_score;
 
     public static void AuthenticateToGameCenter(AuthenticateResultAction _authenticateResultAction = null)
     {
