@@ -201,7 +201,7 @@ public class Cell : BaseObject
         glowImage.gameObject.SetActive(true);
         glowImage.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 		Tween t = glowImage.DOFade(1.0f, 0.3f).SetEase(Ease.InOutElastic)
-			.SetDelay(_delay).OnStart(() => { });
+			.SetDelay(_delay);
 		yield return t.WaitForKill();
         
 		yield return new WaitForSeconds(0.1f);

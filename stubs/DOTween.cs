@@ -23,7 +23,7 @@ namespace DG.Tweening
 		internal Ease ease = Ease.Linear;
 		internal int loops = 1;
 		internal LoopType loopType;
-		internal Action onComplete, onUpdate, onStart;
+		internal Action onComplete, onUpdate;
 		internal bool killed;
 
 		public void Kill(bool complete = false)
@@ -38,7 +38,6 @@ namespace DG.Tweening
 		{
 			if (apply != null) return;
 			apply = begin();
-			onStart?.Invoke();
 		}
 
 		internal void update(float deltaTime)
@@ -133,7 +132,6 @@ namespace DG.Tweening
 		public static T SetLoops<T>(this T tween, int loops, LoopType loopType = LoopType.Restart) where T : Tween { tween.loops = loops; tween.loopType = loopType; return tween; }
 		public static T OnComplete<T>(this T tween, Action action) where T : Tween { tween.onComplete = action; return tween; }
 		public static T OnUpdate<T>(this T tween, Action action) where T : Tween { tween.onUpdate = action; return tween; }
-		public static T OnStart<T>(this T tween, Action action) where T : Tween { tween.onStart = action; return tween; }
 	}
 
 	public static class ShortcutExtensions
