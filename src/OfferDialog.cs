@@ -48,10 +48,10 @@ public class OfferDialog : MonoBehaviour
 
         DBManager.offers((ServerResult _result) =>
         {
+            ActivityIndicator.hide();
             if (_result.state)
             {
                 json = _result.json;
-                ActivityIndicator.hide();
                 for (int i = 0; i < contentsRoot.childCount; i++)
                 {
                     GameObject.Destroy(contentsRoot.GetChild(i).gameObject);
@@ -89,7 +89,6 @@ public class OfferDialog : MonoBehaviour
             }
             else
             {
-                ActivityIndicator.hide();
                 MessageDialog.show(Lang.getText("CHECK_INTERNET"), false).onOkSelected(() =>
                 {
                     hideClass();

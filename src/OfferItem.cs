@@ -47,18 +47,17 @@ public class OfferItem : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("eror: " + www.error);
-            www.Dispose();
         }
         else
         {
             var tmp_texture = new Texture2D(0, 0, Common.preferedFormat, false);
             www.LoadImageIntoTexture(tmp_texture);
             DestroyImmediate(www.texture);
-            www.Dispose();
 
             iconImage.texture = tmp_texture;
             iconImage.gameObject.SetActive(true);
         }
+        www.Dispose();
     }
 
     public void setState()
